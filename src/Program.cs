@@ -1,4 +1,5 @@
 using Microsoft.VisualBasic.FileIO;
+using System.Text;
 
 namespace ring2mt
 {
@@ -8,6 +9,7 @@ namespace ring2mt
 
         static void Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             rmmain = new ring2mt();
             // The file loop runs only when exactly a folder and a category file are given.
             if (rmmain.SetInputParam(args))
