@@ -108,8 +108,8 @@ namespace ring2mt
             Console.WriteLine("TAGS: " + CategoryNameList);
             string dateTime = root.SelectSingleNode("/entry/article/date").InnerText;
             // Assumes a date of at least 16 characters laid out as year-month-day time. For
-            // example, "2010-03-15 09:30" becomes "03-15/2010 09:30:00". A shorter value throws.
-            Console.WriteLine("DATE: " + dateTime.Substring(5, 5) + "/" + dateTime.Substring(0, 4) + " " + dateTime.Substring(11, 5) + ":00");
+            // example, "2010-03-15 09:30" becomes "03/15/2010 09:30:00". A shorter value throws.
+            Console.WriteLine("DATE: " + dateTime.Substring(5, 2) + "/" + dateTime.Substring(8, 2) + "/" + dateTime.Substring(0, 4) + " " + dateTime.Substring(11, 5) + ":00");
             Console.WriteLine("-----");
             Console.WriteLine("BODY:");
             Console.WriteLine(root.SelectSingleNode("/entry/article/content").InnerText);

@@ -42,7 +42,7 @@ namespace ring2mt.Tests
             string dir = Directory.CreateTempSubdirectory().FullName;
             string catFile = Path.Combine(dir, "category.txt");
             File.WriteAllText(catFile, "# コード\tカテゴリ名\n3\t日記\n7\t旅行 記録\n", sjis);
-            WriteEntry(dir, "a.xml", "春の旅", "3+7", "2010/03/15 09:30", "桜が咲いた。");
+            WriteEntry(dir, "a.xml", "春の旅", "3+7", "2010-03-15 09:30", "桜が咲いた。");
             WriteEntry(dir, "b.xml", "無題", "", "2010/03/15 09:30", "本文です。");
 
             string output = Run(dir, catFile);
