@@ -39,7 +39,7 @@ namespace ring2mt
         /// <returns>取り込み成否の判定</returns>
         public bool setCategory(string catFileNmae)
         {
-            TextFieldParser parser = new TextFieldParser(catFileNmae, Encoding.GetEncoding("Shift_JIS"));
+            using TextFieldParser parser = new TextFieldParser(catFileNmae, Encoding.GetEncoding("Shift_JIS"));
             parser.TextFieldType = FieldType.Delimited;
             parser.SetDelimiters("\t");
             parser.CommentTokens = new string[] { "#" };
@@ -89,7 +89,8 @@ namespace ring2mt
             XmlDocument xDoc1 = new XmlDocument();
             // With no resolver, external DTDs and entities are not fetched while loading.
             xDoc1.XmlResolver = null;
-            xDoc1.Load(new StreamReader(inFileName, Encoding.GetEncoding("shift_jis")));
+            using StreamReader reader = new StreamReader(inFileName, Encoding.GetEncoding("shift_jis"));
+            xDoc1.Load(reader);
             // ルート要素
             XmlNode root = xDoc1.DocumentElement;
 
