@@ -1,4 +1,3 @@
-using Microsoft.VisualBasic.FileIO;
 using System.Text;
 
 namespace ring2mt
