@@ -19,7 +19,7 @@ namespace ring2mt
         /// <returns></returns>
         public bool SetInputParam(string[] args)
         {
-            if ((args.Length != 2))
+            if (args.Length != 2)
             {
                 Console.WriteLine("引数の指定が誤っています。書式：ring2mt エントリ対象フォルダ カテゴリファイル名");
                 return false;
