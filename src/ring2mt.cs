@@ -143,11 +143,11 @@ namespace ring2mt
                 separaterLoc = catNoWork.IndexOf("+");
                 if (separaterLoc.Equals(-1))
                 {
-                    categoryName = categoryName + Convert.ToString(catData[catNoWork]) + ",";
+                    categoryName = categoryName + catData[catNoWork] + ",";
                 }
                 else
                 {
-                    categoryName = categoryName + Convert.ToString(catData[catNoWork.Substring(0, separaterLoc)]) + ",";
+                    categoryName = categoryName + catData[catNoWork.Substring(0, separaterLoc)] + ",";
                     catNoWork = catNoWork.Substring(separaterLoc + 1);
                 }
             }
